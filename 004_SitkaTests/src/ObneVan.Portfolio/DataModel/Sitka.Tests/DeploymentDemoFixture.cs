@@ -4,7 +4,8 @@ namespace ObneVan.Portfolio.DataModel.Sitka.Tests
     using System.Collections.Generic;
     using System.Configuration;
     using ObneVan.Portfolio.Contract;
-    using ObneVan.Portfolio.DataModel.Sitka.Tests.Mocks;
+    using ObneVan.Recruiting.DataModel.Sitka.Tests;
+    using ObneVan.Recruiting.DataModel.Sitka.Tests.Mocks;
     using ObneVan.Portfolio.Gateways;
     using ObneVan.Recruiting.Contract;
     using ObneVan.Recruiting.Services;
@@ -78,10 +79,10 @@ namespace ObneVan.Portfolio.DataModel.Sitka.Tests
             #region Add data model and positions instances
 
             //Invokes mocked repository in order to create new data model instances
-            RepositoryFactory tenant1Provider = new RepositoryFactory(tenantId1);
+            TestableRepositoryFactory tenant1Provider = new TestableRepositoryFactory(tenantId1);
             BaseDataModel dataModel1 = new BaseDataModel(tenant1Provider);
 
-            RepositoryFactory tenant2Provider = new RepositoryFactory(tenantId2);
+            TestableRepositoryFactory tenant2Provider = new TestableRepositoryFactory(tenantId2);
             BaseDataModel dataModel2 = new BaseDataModel(tenant2Provider);
 
             //Populates data model with additional information

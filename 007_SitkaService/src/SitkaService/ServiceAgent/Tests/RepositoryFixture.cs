@@ -7,8 +7,6 @@ using Ixrovel.Runtime.Sitka.ServiceGateway.SitkaClient;
 using System.Collections.ObjectModel;
 using Ixrovel.Runtime.Sitka.ServiceAgent.Managers;
 using System.Linq;
-using Ixrovel.Runtime.Sitka.ServiceAgent.Resources;
-using Ixrovel.Runtime.Sitka.ServiceAgent.Credentials;
 using System.Globalization;
 using Ixrovel.Runtime.Sitka.ServiceAgent.EntityMappers;
 using System.Reflection;

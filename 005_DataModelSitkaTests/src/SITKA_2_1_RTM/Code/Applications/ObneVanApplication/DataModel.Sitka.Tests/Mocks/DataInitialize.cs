@@ -1,7 +1,6 @@
 using System;
 using Microsoft.VisualStudio.TestTools.UnitTesting;
 using ObneVan.Recruiting.Contract;
-using ObneVan.Recruiting.DataModel.Sitka.Mappers;
 using Ixrovel.Runtime.Common;
 using Ixrovel.Runtime.Sitka.ServiceAgent.Entities;
 using Ixrovel.Runtime.Sitka.ServiceAgent;

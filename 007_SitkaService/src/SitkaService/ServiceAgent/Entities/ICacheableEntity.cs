@@ -1,0 +1,7 @@
+namespace Ixrovel.Runtime.Sitka.ServiceAgent.Entities
+{
+    public interface ICacheableEntity
+    {
+        bool IsCached { get; set; }
+    }
+}

@@ -1,0 +1,47 @@
+using System.Configuration;
+using System.Net.Sockets;
+using System.ServiceModel;
+using Ixrovel.Runtime.Sitka.ServiceAgent.Managers;
+using Microsoft.VisualStudio.TestTools.UnitTesting;
+using Stubs;
+
+namespace ObneVan.BackEnd.Tests
+{
+    /// <summary>
+    /// Hosts the Sitka stand-in in-process (or uses the one already running at the configured address)
+    /// and makes sure the metadata container exists
+    /// </summary>
+    [TestClass]
+    public class AssemblySetup
+    {
+        private static ServiceHost sitka;
+
+        [AssemblyInitialize]
+        public static void StartSitka(TestContext context)
+        {
+            sitka = new ServiceHost(new SitkaService());
+            try
+            {
+                sitka.Open();
+            }
+            catch (SocketException)
+            {
+                sitka = null;
+            }
+            string metadataContainer = ConfigurationManager.AppSettings["AllemexContainerKey"];
+            if (!ContainerManager.ContainerExistsForTenant(metadataContainer))
+            {
+                ContainerManager.CreateContainer(metadataContainer);
+            }
+        }
+
+        [AssemblyCleanup]
+        public static void StopSitka()
+        {
+            if (sitka != null)
+            {
+                sitka.Close();
+            }
+        }
+    }
+}
