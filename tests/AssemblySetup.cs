@@ -1,7 +1,5 @@
-using System.Configuration;
 using System.Net.Sockets;
 using System.ServiceModel;
-using Ixrovel.Runtime.Sitka.ServiceAgent.Managers;
 using Microsoft.VisualStudio.TestTools.UnitTesting;
 using Stubs;
 
@@ -28,11 +26,7 @@ namespace ObneVan.BackEnd.Tests
             {
                 sitka = null;
             }
-            string metadataContainer = ConfigurationManager.AppSettings["AllemexContainerKey"];
-            if (!ContainerManager.ContainerExistsForTenant(metadataContainer))
-            {
-                ContainerManager.CreateContainer(metadataContainer);
-            }
+            ObneVan.Portfolio.Host.Program.EnsureMetadataContainer();
         }
 
         [AssemblyCleanup]

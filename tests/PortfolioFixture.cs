@@ -20,7 +20,7 @@ namespace ObneVan.BackEnd.Tests
         // The action ids of all the ActionIds lists of the provisioning
         private const int AuthorizationCount = 77;
 
-        public static string Provision(string aliasPrefix, string silverlightAccountId, string silverlightAccountKey)
+        private static string Provision(string aliasPrefix, string silverlightAccountId, string silverlightAccountKey)
         {
             ProvisioningRequest request = new ProvisioningRequest();
             request.TenantAlias = aliasPrefix + Guid.NewGuid().ToString("N").Substring(0, 8);

@@ -17,11 +17,7 @@ namespace ObneVan.Portfolio.Host
     {
         public static void Main()
         {
-            string metadataContainer = ConfigurationManager.AppSettings["AllemexContainerKey"];
-            if (!ContainerManager.ContainerExistsForTenant(metadataContainer))
-            {
-                ContainerManager.CreateContainer(metadataContainer);
-            }
+            EnsureMetadataContainer();
 
             ServiceHost[] hosts = new ServiceHost[]
             {
@@ -39,6 +35,18 @@ namespace ObneVan.Portfolio.Host
                 }
             }
             Thread.Sleep(Timeout.Infinite);
+        }
+
+        /// <summary>
+        /// Creates the metadata container that the setting AllemexContainerKey names, unless it exists
+        /// </summary>
+        public static void EnsureMetadataContainer()
+        {
+            string metadataContainer = ConfigurationManager.AppSettings["AllemexContainerKey"];
+            if (!ContainerManager.ContainerExistsForTenant(metadataContainer))
+            {
+                ContainerManager.CreateContainer(metadataContainer);
+            }
         }
 
         /// <summary>
