@@ -40,6 +40,7 @@ namespace ObneVan.BackEnd.Tests
             string alias2 = Provision("fenvilor", null, null);
 
             Assert.AreEqual(Guid.Empty, SystemGateway.GetTenantId("unknown" + alias1));
+            Assert.AreEqual(Guid.Empty, SystemGateway.GetTenantId("o\"" + alias1));
             foreach (string alias in new string[] { alias1, alias2 })
             {
                 Guid tenantId = SystemGateway.GetTenantId(alias);

@@ -14,6 +14,11 @@ namespace ObneVan.Portfolio.Gateways
         /// </summary>
         public static Guid GetTenantId(string alias)
         {
+            // A quote would end the query's string literal and change the query
+            if (alias != null && alias.IndexOf('"') >= 0)
+            {
+                return Guid.Empty;
+            }
             string query = string.Format(CultureInfo.InvariantCulture, SitkaMetadataQueries.GetTenantByAlias, alias);
             using (Repository<GenericExtensibleEntity> repository = new GenericRepositoryFactory().MetadataRepository)
             {
