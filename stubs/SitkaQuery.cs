@@ -1,5 +1,6 @@
 // Part of the Sitka stand-in: evaluates the where-queries that the back end sends, made of
-// e.Kind, e["name"], string literals, true, false and numbers, ==, &&, || and parentheses.
+// e.Kind, e["name"], string literals, true, false and numbers, ==, &&, || and parentheses; an
+// operand alone is true when it is true, as in "where true".
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -78,7 +79,10 @@ namespace Stubs
                 return value;
             }
             object left = this.ParseOperand();
-            this.Expect("==");
+            if (!this.Accept("=="))
+            {
+                return AreEqual(left, true);
+            }
             return AreEqual(left, this.ParseOperand());
         }
 

@@ -108,6 +108,11 @@ namespace Ixrovel.Runtime.Sitka.ServiceAgent
 
         public IEnumerable<T> LoadAll()
         {
+            // Generic entities set their kinds one by one: all of the container's entities are theirs
+            if (typeof(T) == typeof(GenericExtensibleEntity))
+            {
+                return this.Search("where true");
+            }
             return this.Search(string.Format("where e.Kind==\"{0}\"", typeof(T)));
         }
 

@@ -403,6 +403,7 @@ namespace Ixrovel.Runtime.Sitka.ServiceAgent.Tests
                 //Then
                 Assert.IsNotNull(entityRetrieved);
                 Assert.AreEqual<string>("C# rules!", entityRetrieved.GetFieldValue("C#"));
+                Assert.IsTrue(repository.LoadAll().Any(e => e.Id == xId));
 
                 //Delete
                 repository.Delete(xId);
