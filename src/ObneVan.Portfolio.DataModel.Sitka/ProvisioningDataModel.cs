@@ -160,14 +160,14 @@ namespace ObneVan.Portfolio.DataModel.Sitka
         }
 
         private static void InsertWorkflowDefault(Guid workflowId, Repository<GenericExtensibleEntity> repository,
-            string workflowDefFile, string workflowName, Guid tenandId)
+            string workflowDefFile, string workflowName, Guid tenantId)
         {
             Stream stream = Assembly.GetExecutingAssembly()
                 .GetManifestResourceStream(workflowDefFile);
             string xoml = string.Empty;
             using (StreamReader reader = new StreamReader(stream)) { xoml = reader.ReadToEnd(); }
             GenericExtensibleEntity workflowDef = new GenericExtensibleEntity(EntityKinds.WorkflowEntityKind, workflowId);
-            workflowDef.Fields.Add(new Field(EntityFields.TenantIdField, tenandId.ToString()));
+            workflowDef.Fields.Add(new Field(EntityFields.TenantIdField, tenantId.ToString()));
             workflowDef.Fields.Add(new Field(EntityFields.WorkflowNameField, workflowName));
             workflowDef.Fields.Add(new Field(EntityFields.WorkflowXomlField, xoml));
             repository.Insert(workflowDef);
@@ -254,12 +254,9 @@ namespace ObneVan.Portfolio.DataModel.Sitka
             string styleCssFolder = "allemex";
             string styleCssUrl = "http://www.allemex.example/Css/default.css";
             GenericExtensibleEntity style = new GenericExtensibleEntity(EntityKinds.StyleKind, Guid.NewGuid());
-            Field field = new Field(EntityFields.TenantIdField, tenantId.ToString());
-            style.Fields.Add(field);
-            field = new Field(EntityFields.GenericNameField, styleCssFolder);
-            style.Fields.Add(field);
-            field = new Field("Url", styleCssUrl);
-            style.Fields.Add(field);
+            style.Fields.Add(new Field(EntityFields.TenantIdField, tenantId.ToString()));
+            style.Fields.Add(new Field(EntityFields.GenericNameField, styleCssFolder));
+            style.Fields.Add(new Field("Url", styleCssUrl));
             return style;
         }
     }
