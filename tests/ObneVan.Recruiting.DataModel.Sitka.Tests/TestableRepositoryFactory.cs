@@ -13,7 +13,6 @@ namespace ObneVan.Recruiting.DataModel.Sitka.Tests
         Guid tenantId;
 
         public TestableRepositoryFactory(Guid tenantId)
-            : base()
         {
             this.metadataRepositoryTimeStamp = DateTime.Now.ToString("yyyyMMdd-HH:mm:ss:ffff");
             this.tenantId = tenantId;

@@ -8,7 +8,7 @@ using System.Collections.ObjectModel;
 using Ixrovel.Runtime.Sitka.ServiceAgent.Managers;
 using Ixrovel.Runtime.Sitka.ServiceGateway.SitkaClient;
 using System.Data.SqlClient;
-using System.Globalization;
+using ObneVan.Portfolio.DataModel.Sitka.Constants;
 namespace ObneVan.Recruiting.DataModel.Sitka.Tests.Mocks
 {
     public class DataInitialize
@@ -44,7 +44,7 @@ namespace ObneVan.Recruiting.DataModel.Sitka.Tests.Mocks
         public void CreateResumeInstance(Guid id, string additionalInfo, string address, string applicantName, string applicantSurname, 
             string phoneNumber, DateTime date, Guid positionId, string upn, bool isVideoAvailable, bool isVideoUploaded, Collection<Field> fields)
         {
-            Entity entity = createResumeInstance(ref id, additionalInfo, address, applicantName, applicantSurname, phoneNumber, date, ref positionId, upn, isVideoAvailable, isVideoUploaded);
+            Entity entity = createResumeInstance(id, additionalInfo, address, applicantName, applicantSurname, phoneNumber, date, positionId, upn, isVideoAvailable, isVideoUploaded);
             foreach (Field field in fields)
             entity.Properties.Add(field.Name, field.Value);
             this.InsertEntity(entity);
@@ -53,11 +53,11 @@ namespace ObneVan.Recruiting.DataModel.Sitka.Tests.Mocks
         public void CreateResumeInstance(Guid id, string additionalInfo, string address, string applicantName, string applicantSurname, 
             string phoneNumber, DateTime date, Guid positionId, string upn, bool isVideoAvailable, bool isVideoUploaded)
         {
-            Entity entity = createResumeInstance(ref id, additionalInfo, address, applicantName, applicantSurname, phoneNumber, date, ref positionId, upn, isVideoAvailable, isVideoUploaded);
+            Entity entity = createResumeInstance(id, additionalInfo, address, applicantName, applicantSurname, phoneNumber, date, positionId, upn, isVideoAvailable, isVideoUploaded);
             this.InsertEntity(entity);
         }
 
-        private static Entity createResumeInstance(ref Guid id, string additionalInfo, string address, string applicantName, string applicantSurname, string phoneNumber, DateTime date, ref Guid positionId, string upn, bool isVideoAvailable, bool isVideoUploaded)
+        private static Entity createResumeInstance(Guid id, string additionalInfo, string address, string applicantName, string applicantSurname, string phoneNumber, DateTime date, Guid positionId, string upn, bool isVideoAvailable, bool isVideoUploaded)
         {
             Entity entity = EntityManager.CreateEntity("Resume", id.ToString());
             entity.Properties.Add("AdditionalInfo", additionalInfo);
@@ -74,21 +74,21 @@ namespace ObneVan.Recruiting.DataModel.Sitka.Tests.Mocks
         }
 
 
-        public void AddTenant(string tenantId, string tenantAlias, string silverligthId, string silverligthKey)
+        public void AddTenant(string tenantId, string tenantAlias, string silverlightId, string silverlightKey)
         {
             Entity tenant = EntityManager.CreateEntity("Tenant", tenantId);
             tenant.Properties.Add("Name", "name");
             tenant.Properties.Add("Alias", tenantAlias.ToLower());
-            if (silverligthId != null)
+            if (silverlightId != null)
             {
-                tenant.Properties.Add("SilverlightAccountId", silverligthId);
+                tenant.Properties.Add("SilverlightAccountId", silverlightId);
             }
-            if (silverligthKey != null)
+            if (silverlightKey != null)
             {
-                tenant.Properties.Add("SilverlightAccountKey", silverligthKey);
+                tenant.Properties.Add("SilverlightAccountKey", silverlightKey);
             }
             tenant.Properties.Add("Style", Guid.NewGuid().ToString());
-            tenant.Properties.Add("Layout", 0.ToString(CultureInfo.InvariantCulture));
+            tenant.Properties.Add("Layout", EntityFieldValues.TenantLayoutDefault);
 
             InsertMetadataEntity(tenant);
         }
