@@ -599,8 +599,7 @@ namespace Ixrovel.Runtime.Sitka.ServiceAgent.Tests
         {
             using (Repository<GenericExtensibleEntity> repository = new Repository<GenericExtensibleEntity>(tenantId, new GenericExtensibleEntityMapper(), null))
             {
-                List<GenericExtensibleEntity> guids = new List<GenericExtensibleEntity>(repository.Search(query));
-                return guids;
+                return new List<GenericExtensibleEntity>(repository.Search(query));
             }
         }
 

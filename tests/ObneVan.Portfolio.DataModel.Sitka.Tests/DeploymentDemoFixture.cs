@@ -161,28 +161,28 @@ namespace ObneVan.Portfolio.DataModel.Sitka.Tests
 
             using (var repository = tenant1Provider.GetDataRepository(tenantId1))
             {
-                GenericExtensibleEntity resume2 = repository.GetById(resume3Id);
-                Assert.IsNotNull(resume2);
-                Assert.AreEqual("Info Aux", resume2.GetFieldValue("AdditionalInfo"));
-                Assert.AreEqual("New York", resume2.GetFieldValue("Address"));
-                Assert.AreEqual("Bruce", resume2.GetFieldValue("ApplicantName"));
-                Assert.AreEqual("Hook", resume2.GetFieldValue("ApplicantSurname"));
-                Assert.AreEqual("5555-4444", resume2.GetFieldValue("PhoneNumber"));
-                Assert.AreEqual("bhook@evledex", resume2.GetFieldValue("Upn"));
-                Assert.AreEqual(false, bool.Parse(resume2.GetFieldValue("IsVideoAvailable")));
+                GenericExtensibleEntity resume3 = repository.GetById(resume3Id);
+                Assert.IsNotNull(resume3);
+                Assert.AreEqual("Info Aux", resume3.GetFieldValue("AdditionalInfo"));
+                Assert.AreEqual("New York", resume3.GetFieldValue("Address"));
+                Assert.AreEqual("Bruce", resume3.GetFieldValue("ApplicantName"));
+                Assert.AreEqual("Hook", resume3.GetFieldValue("ApplicantSurname"));
+                Assert.AreEqual("5555-4444", resume3.GetFieldValue("PhoneNumber"));
+                Assert.AreEqual("bhook@evledex", resume3.GetFieldValue("Upn"));
+                Assert.AreEqual(false, bool.Parse(resume3.GetFieldValue("IsVideoAvailable")));
             }
 
             using (var repository = tenant1Provider.GetDataRepository(tenantId2))
             {
-                GenericExtensibleEntity resume3 = repository.GetById(resume2Id);
-                Assert.IsNotNull(resume3);
-                Assert.AreEqual("Info Additional", resume3.GetFieldValue("AdditionalInfo"));
-                Assert.AreEqual("Redmond", resume3.GetFieldValue("Address"));
-                Assert.AreEqual("Joe", resume3.GetFieldValue("ApplicantName"));
-                Assert.AreEqual("Hank1", resume3.GetFieldValue("ApplicantSurname"));
-                Assert.AreEqual("5555-5555", resume3.GetFieldValue("PhoneNumber"));
-                Assert.AreEqual("admin@fenvilor", resume3.GetFieldValue("Upn"));
-                Assert.AreEqual(false, bool.Parse(resume3.GetFieldValue("IsVideoAvailable")));
+                GenericExtensibleEntity resume2 = repository.GetById(resume2Id);
+                Assert.IsNotNull(resume2);
+                Assert.AreEqual("Info Additional", resume2.GetFieldValue("AdditionalInfo"));
+                Assert.AreEqual("Redmond", resume2.GetFieldValue("Address"));
+                Assert.AreEqual("Joe", resume2.GetFieldValue("ApplicantName"));
+                Assert.AreEqual("Hank1", resume2.GetFieldValue("ApplicantSurname"));
+                Assert.AreEqual("5555-5555", resume2.GetFieldValue("PhoneNumber"));
+                Assert.AreEqual("admin@fenvilor", resume2.GetFieldValue("Upn"));
+                Assert.AreEqual(false, bool.Parse(resume2.GetFieldValue("IsVideoAvailable")));
             }
 
 
